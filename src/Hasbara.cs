@@ -102,13 +102,13 @@ class Hasbara
 
     static void GenerateXMLReport(Dictionary<Site, List<Link>> filteredLinks, string folderName)
     {
-        if (!Directory.Exists(".\\XML\\" + folderName))
-            Directory.CreateDirectory(".\\XML\\" + folderName);
+        if (!Directory.Exists(Path.Combine("XML", folderName)))
+            Directory.CreateDirectory(Path.Combine("XML", folderName));
 
         // Second-level timestamp in the name; two scans of the same group in the same second would
         // overwrite each other.
         DictionarySerializer
-            .Serialize(string.Format(".\\XML\\{0}\\Report{1:yyyyMMddHHmmss}.xml", folderName, DateTime.Now), filteredLinks);
+            .Serialize(Path.Combine("XML", folderName, string.Format("Report{0:yyyyMMddHHmmss}.xml", DateTime.Now)), filteredLinks);
         return;
     }
 
@@ -118,7 +118,7 @@ class Hasbara
         var path = report.CreateReport(filteredLinks, folderName);
 
         // Opens the report with the shell's default handler for .htm files on every scan.
-        Process.Start(path);
+        Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
         Console.WriteLine("El reporte fue generado en: " + Path.GetFileName(path));
     }
 

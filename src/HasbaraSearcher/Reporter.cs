@@ -49,7 +49,7 @@ namespace HasbaraSearcher
 
         private string Save(string folderName)
         {
-            var pathRelative = "Reports\\" + folderName;
+            var pathRelative = Path.Combine("Reports", folderName);
             var outputPath = Path.Combine(Environment.CurrentDirectory, pathRelative);
 
             if (!Directory.Exists(outputPath))
