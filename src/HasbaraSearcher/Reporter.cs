@@ -41,7 +41,7 @@ namespace HasbaraSearcher
                 CloseTable();
             }
 
-            // CloseCenter is never called, so the center element stays open until body closes.
+            CloseCenter();
             Close();
 
             return Save(folderName);

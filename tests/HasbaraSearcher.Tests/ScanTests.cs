@@ -42,6 +42,7 @@ namespace HasbaraSearcher.Tests
             Assert.Contains("<a href=\"" + server.Url + "/e.html\">ayuda a gaza</a>", html);
             Assert.DoesNotContain("publicidad", html);
             Assert.DoesNotContain("clima", html);
+            Assert.EndsWith("</table></center></body></html>", html);
             using var xml = File.OpenRead(Directory.GetFiles(Path.Combine(folder, "XML", "hasbara"), "Report*.xml").Single());
             var report = (ReportXML)new XmlSerializer(typeof(ReportXML)).Deserialize(xml);
             Assert.Equal(new[] { "Uno israelies en gaza", "Uno gaza hoy ", "Dos ayuda a gaza" },
