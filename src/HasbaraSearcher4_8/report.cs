@@ -84,9 +84,19 @@ namespace HasbaraSearcher4_8
             using (StreamReader reader = new StreamReader(path))
             {
                 System.Xml.Serialization.XmlSerializer serializer =
-                    new System.Xml.Serialization.XmlSerializer(typeof(List<ReportXML>));
-                List<ReportXML> list = (List<ReportXML>)serializer.Deserialize(reader);
+                    new System.Xml.Serialization.XmlSerializer(typeof(ReportXML));
+                ReportXML report = (ReportXML)serializer.Deserialize(reader);
 
+                foreach (var link in report.Links)
+                {
+                    // Each Link carries its own copy of its Site, so links are grouped on the site's
+                    // fields.
+                    var site = dictionary.Keys.Cast<HasbaraSearcher.Site>().FirstOrDefault(s => s.Url == link.Site.Url
+                        && s.Uri == link.Site.Uri && s.Name == link.Site.Name && s.Pais == link.Site.Pais);
+                    if (site == null)
+                        dictionary.Add(site = link.Site, new List<HasbaraSearcher.Link>());
+                    ((List<HasbaraSearcher.Link>)dictionary[site]).Add(link);
+                }
             }
         }
     }
