@@ -68,16 +68,16 @@ namespace HasbaraSearcher
                     return string.Empty;
 
 
-                // Absolute URLs on the same site or anywhere with "http" are kept unchanged.
-                if (url.Contains(_site.Url))
+                // Absolute URLs, on the same site or starting with "http", are kept unchanged.
+                if (url.StartsWith(_site.Url))
                     return url;
 
-                if (url.Contains("http"))
+                if (url.StartsWith("http"))
                     return url;
 
-                // Assumes a leading slash and drops the first character; an empty href throws and
-                // is turned into an empty string by the catch.
-                return Path.Combine(_site.Url, url.Substring(1));
+                // Drops a leading slash; an empty href throws and is turned into an empty string
+                // by the catch.
+                return Path.Combine(_site.Url, url.Substring(url[0] == '/' ? 1 : 0));
             }
             catch
             {

@@ -26,7 +26,7 @@ namespace HasbaraSearcher.Tests
         {
             using var server = new PageServer(new Dictionary<string, string>
             {
-                ["/uno.html"] = "<html><body><a href=\"/a.html\">Uno</a><a>Sin href</a>" +
+                ["/uno.html"] = "<html><body><a href=\"/a.html\">Uno</a><a href=\"c.html\">Sin barra</a><a>Sin href</a>" +
                     "<p>Foto de Gaza <a href=\"http://otro.example/b.html\"><img src=\"b.jpg\"></a></p></body></html>",
                 ["/vacia.html"] = "<html><body><p>Nada</p></body></html>"
             });
@@ -36,7 +36,7 @@ namespace HasbaraSearcher.Tests
 
             downloader.DownloadPage();
 
-            Assert.Equal(new[] { "Uno " + server.Url + "/a.html", "Sin href ", "Foto de Gaza  http://otro.example/b.html" },
+            Assert.Equal(new[] { "Uno " + server.Url + "/a.html", "Sin barra " + server.Url + "/c.html", "Sin href ", "Foto de Gaza  http://otro.example/b.html" },
                 downloader.GetLinks().Select(l => l.Text + " " + l.Url));
             var empty = new PageDownloader(new Site { Url = server.Url, Uri = "vacia.html" });
             empty.DownloadPage();
