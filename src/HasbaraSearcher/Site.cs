@@ -32,13 +32,15 @@ namespace HasbaraSearcher
             using (StreamReader sr = new StreamReader("Sites.txt"))
             {
 
-                // Each line must be Url,Uri,Name,Pais; fewer fields throw and abort the whole
-                // scan, and a blank line also fails.
+                // Each line must be Url,Uri,Name,Pais; a blank line or one with fewer fields is
+                // skipped.
                 while (!sr.EndOfStream)
                 {
                     string row = sr.ReadLine();
                     // Commas cannot appear inside a field since the split is plain.
                     var split = row?.Split(',');
+                    if (split.Length < 4)
+                        continue;
 
                     ToVisit.Add(new Site
                     {
