@@ -50,7 +50,7 @@ namespace HasbaraSearcher
                 allLinks.Add(new Link
                 {
                     Text = GetText(link),
-                    Url = GetLinks(link),
+                    Url = GetUrl(link),
                     Site = _site
                 });
             }
@@ -58,7 +58,7 @@ namespace HasbaraSearcher
             return allLinks;
         }
 
-        private string GetLinks(HtmlNode link)
+        private string GetUrl(HtmlNode link)
         {
             try
             {
